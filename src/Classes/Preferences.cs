@@ -1,0 +1,154 @@
+using Microsoft.Win32;
+using System;
+
+namespace OneZip.Classes
+{
+    public static class Preferences
+    {
+        /// <summary>
+        /// Registry.GetValue returns null, not the given default, when this key itself does not
+        /// exist, so reads before Check() creates it come back through Convert as false or an empty
+        /// string.
+        /// </summary>
+        private const string VKey = @"HKEY_CURRENT_USER\Software\DordaRia\OneZip";
+
+        /// <summary>
+        /// Open after
+        /// </summary>
+        public static bool OpenAfter
+        {
+            get
+            {
+                // SetValue stores a bool as the string "True" or "False", which Convert.ToBoolean
+                // parses back.
+                var value = Registry.GetValue(VKey, "OpenAfter", true);
+                return Convert.ToBoolean(value);
+            }
+            set
+            {
+                Registry.SetValue(VKey, "OpenAfter", value);
+            }
+        }
+
+        /// <summary>
+        /// Overwrite
+        /// </summary>
+        public static bool Overwrite
+        {
+            get
+            {
+                var value = Registry.GetValue(VKey, "Overwrite", false);
+                return Convert.ToBoolean(value);
+            }
+            set
+            {
+                Registry.SetValue(VKey, "Overwrite", value);
+            }
+        }
+
+        /// <summary>
+        /// Where unpack
+        /// </summary>
+        public static bool WhereUnpack
+        {
+            get
+            {
+                var value = Registry.GetValue(VKey, "WhereUnpack", false);
+                return Convert.ToBoolean(value);
+            }
+            set
+            {
+                Registry.SetValue(VKey, "WhereUnpack", value);
+            }
+        }
+
+        /// <summary>
+        /// Language
+        /// </summary>
+        public static string Language
+        {
+            get
+            {
+                // The value must match a file name in Assets\Languages.
+                var value = Registry.GetValue(VKey, "Language", "en");
+                return Convert.ToString(value);
+            }
+            set
+            {
+                Registry.SetValue(VKey, "Language", value);
+            }
+        }
+
+        /// <summary>
+        /// Sound
+        /// </summary>
+        public static bool Sounds
+        {
+            get
+            {
+                // Check() writes true when the value is missing, so this false default only shows
+                // if Check() has not run.
+                var value = Registry.GetValue(VKey, "Sounds", false);
+                return Convert.ToBoolean(value);
+            }
+            set
+            {
+                Registry.SetValue(VKey, "Sounds", value);
+            }
+        }
+
+        /// <summary>
+        /// Theme
+        /// </summary>
+        public static string Theme
+        {
+            get
+            {
+                // The value names a folder under Assets\Themes; every ThemeHelper asset path is
+                // built from it.
+                var value = Registry.GetValue(VKey, "Theme", "Fluent");
+                return Convert.ToString(value);
+            }
+            set
+            {
+                Registry.SetValue(VKey, "Theme", value);
+            }
+        }
+
+        /// <summary>
+        /// Check the preferences key on the Windows Registry
+        /// </summary>
+        public static void Check()
+        {
+            if (Registry.GetValue(VKey, "OpenAfter", null) == null)
+            {
+                Registry.SetValue(VKey, "OpenAfter", true);
+            }
+
+            if (Registry.GetValue(VKey, "Overwrite", null) == null)
+            {
+                Registry.SetValue(VKey, "Overwrite", false);
+            }
+
+            if (Registry.GetValue(VKey, "WhereUnpack", null) == null)
+            {
+                Registry.SetValue(VKey, "WhereUnpack", false);
+            }
+
+            if (Registry.GetValue(VKey, "Language", null) == null)
+            {
+                Registry.SetValue(VKey, "Language", "en");
+            }
+
+            if (Registry.GetValue(VKey, "Sounds", null) == null)
+            {
+                Registry.SetValue(VKey, "Sounds", true);
+            }
+
+            if (Registry.GetValue(VKey, "Theme", null) == null)
+            {
+                Registry.SetValue(VKey, "Theme", "Fluent");
+            }
+        }
+    }
+}

@@ -1,0 +1,58 @@
+using System.Diagnostics;
+using System.Windows;
+
+namespace OneZip.Classes
+{
+    public static class ProcessHelper
+    {
+        /// <summary>
+        /// Does nothing unless OpenAfter is set; the path is quoted so a path with spaces stays one
+        /// argument.
+        /// </summary>
+        public static void Open(string path)
+        {
+            if (!Preferences.OpenAfter)
+            {
+                return;
+            }
+
+            var process = new ProcessStartInfo
+            {
+                FileName = "explorer.exe",
+                Arguments = "\"" + path + "\""
+            };
+
+            Process.Start(process);
+        }
+
+        public static void OpenWithSelect(string path)
+        {
+            if (!Preferences.OpenAfter)
+            {
+                return;
+            }
+
+            // Opens the parent folder with the item highlighted; the quoted path must follow
+            // "/Select," directly.
+            var process = new ProcessStartInfo
+            {
+                FileName = "explorer.exe",
+                Arguments = @"/Select,""" + path + "\""
+            };
+
+            Process.Start(process);
+        }
+
+        public static void StartMe()
+        {
+            var process = new ProcessStartInfo
+            {
+                FileName = Process.GetCurrentProcess().MainModule?.FileName
+            };
+
+            // The new instance is started before Shutdown, so both run for a moment.
+            Process.Start(process);
+            Application.Current.Shutdown();
+        }
+    }
+}
