@@ -17,6 +17,7 @@ using SharpCompress.Common;
 using Application = System.Windows.Application;
 using Directory = System.IO.Directory;
 using File = System.IO.File;
+using Localization = OneZip.Classes.Localization;
 using Path = System.IO.Path;
 
 namespace OneZip

@@ -4,6 +4,7 @@ using System.Threading;
 using System.Windows;
 using Microsoft.Win32;
 using OneZip.Classes;
+using Localization = OneZip.Classes.Localization;
 
 namespace OneZip
 {
