@@ -100,7 +100,7 @@ namespace OneZip
             Thread.CurrentThread.CurrentUICulture = new CultureInfo(Preferences.Language);
             // Associations are refreshed only when .zip already points to OneZip.zip. Saving
             // settings therefore never claims file types that were not registered before.
-            if ((string)Registry.GetValue("HKEY_CURRENT_USER\\SOFTWARE\\Classes\\.zip", null!, "OneZip.zip") == "OneZip.zip")
+            if ((string)Registry.GetValue("HKEY_CURRENT_USER\\SOFTWARE\\Classes\\.zip", null!, null) == "OneZip.zip")
             {
                 Extension.SetAsDefault();
             }

@@ -85,6 +85,19 @@ namespace OneZip.Tests
         }
 
         [Fact]
+        public void Unpack_OverAnExistingFileWithoutOverwrite_ThrowsAndKeepsTheFile()
+        {
+            var archive = Path.Combine(_root, "packed.zip");
+            ZipFileExtensions.CreateFromDirectory(archive, Path.Combine(_root, "source"), new Reports());
+            var target = Path.Combine(_root, "target");
+            Directory.CreateDirectory(target);
+            File.WriteAllText(Path.Combine(target, "a.txt"), "kept");
+
+            Assert.Throws<IOException>(() => ZipFileExtensions.ExtractToDirectory(archive, target, new Reports(), false));
+            Assert.Equal("kept", File.ReadAllText(Path.Combine(target, "a.txt")));
+        }
+
+        [Fact]
         public void DirectoryCopy_CopiesSubfolders()
         {
             var copy = Path.Combine(_root, "copy");

@@ -107,13 +107,6 @@ namespace OneZip.Classes
                         throw new IOException("File is extracting to outside of the folder specified.");
                     }
 
-                    // An existing file is deleted whatever the overwrite flag says, before
-                    // ExtractToFile runs.
-                    if (File.Exists(fileName))
-                    {
-                        File.Delete(fileName);
-                    }
-
                     // Report
                     var progressInfo = new ZipProgress(zip.Entries.Count, processed, file.FullName);
                     // Reported before the entry is written, whereas packing reports after each
@@ -138,7 +131,8 @@ namespace OneZip.Classes
                         // Create containing directory
                         Directory.CreateDirectory(Path.GetDirectoryName(fileName));
                         // Parent folders are created first because an archive need not list them
-                        // as entries of their own.
+                        // as entries of their own. An existing file is replaced only when overwrite
+                        // is set; otherwise ExtractToFile throws.
                         file.ExtractToFile(fileName, overwrite);
                     }
                 }
