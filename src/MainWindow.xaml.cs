@@ -97,7 +97,8 @@ namespace OneZip
         /// <summary>
         /// Runs on a worker thread. Zip files go through DotNetZip and every other extension
         /// through SharpCompress. All entry names are checked before anything is written, so a bad
-        /// name aborts the whole run in the catch block. On cancel, the target folder is deleted.
+        /// name aborts the whole run in the catch block. On cancel, the target folder is deleted
+        /// when this run created it; a folder that was already there keeps its files.
         /// </summary>
         private void ExtractArchive(string dir, string file)
         {
@@ -130,6 +131,7 @@ namespace OneZip
                         var supplier = Dispatcher.Invoke(() => Convert.ToBoolean(dialog.ShowDialog(this)));
                         if (supplier)
                         {
+                            var existed = Directory.Exists(dialog.SelectedPath);
                             _zip = new ZipFile(file)
                             {
                                 AlternateEncoding = System.Text.Encoding.UTF8,
@@ -149,7 +151,7 @@ namespace OneZip
                             }
                             else
                             {
-                                if (Directory.Exists(dialog.SelectedPath))
+                                if (!existed && Directory.Exists(dialog.SelectedPath))
                                     Directory.Delete(dialog.SelectedPath, true);
                             }
                         }
@@ -159,6 +161,7 @@ namespace OneZip
                         // The default target is a folder named after the archive, next to it. For
                         // example, C:\a\b.zip unpacks into C:\a\b.
                         var path = Path.Combine(dir, filename);
+                        bool existed;
                         if (Preferences.Overwrite == false)
                         {
                             if (Directory.Exists(path))
@@ -174,9 +177,11 @@ namespace OneZip
                                     }
                                 }
                             }
+                            existed = Directory.Exists(path);
                         }
                         else
                         {
+                            existed = Directory.Exists(path);
                             if (!Directory.Exists(path))
                             {
                                 // With overwriting on, an existing folder is reused, and
@@ -201,7 +206,7 @@ namespace OneZip
                         }
                         else
                         {
-                            if (Directory.Exists(path)) 
+                            if (!existed && Directory.Exists(path))
                                 Directory.Delete(path, true);
                         }
                     }
@@ -210,7 +215,7 @@ namespace OneZip
                 {
                     // SharpCompress detects the format from the file content, not from the
                     // extension.
-                    var archive = ArchiveFactory.Open(file);
+                    using var archive = ArchiveFactory.Open(file);
                     // The maximum counts directory entries too, because the loop below advances
                     // the bar once for every entry, including directories.
                     Dispatcher.Invoke(() => Progress.Maximum = archive.Entries.Count());
@@ -220,6 +225,7 @@ namespace OneZip
                         var supplier = Dispatcher.Invoke(() => Convert.ToBoolean(dialog.ShowDialog(this)));
                         if (supplier)
                         {
+                            var existed = Directory.Exists(dialog.SelectedPath);
                             // Directory entries are left out of the check because they are never
                             // written.
                             EnsureEntriesInside(dialog.SelectedPath, archive.Entries.Where(x => !x.IsDirectory).Select(x => x.Key));
@@ -248,7 +254,7 @@ namespace OneZip
                             }
                             else
                             {
-                                if (Directory.Exists(dialog.SelectedPath))
+                                if (!existed && Directory.Exists(dialog.SelectedPath))
                                     Directory.Delete(dialog.SelectedPath, true);
                             }
                         }
@@ -258,6 +264,7 @@ namespace OneZip
                         // Same naming rules as the zip branch: a folder named after the archive,
                         // or "name 1", "name 2"... when overwriting is off.
                         var path = Path.Combine(dir, filename);
+                        bool existed;
                         if (Preferences.Overwrite == false)
                         {
                             if (Directory.Exists(path))
@@ -271,9 +278,11 @@ namespace OneZip
                                     }
                                 }
                             }
+                            existed = Directory.Exists(path);
                         }
                         else
                         {
+                            existed = Directory.Exists(path);
                             if (!Directory.Exists(path))
                             {
                                 Directory.CreateDirectory(path);
@@ -302,7 +311,7 @@ namespace OneZip
                         }
                         else
                         {
-                            if (Directory.Exists(path)) 
+                            if (!existed && Directory.Exists(path))
                                 Directory.Delete(path, true);
                         }
                     }

@@ -10,6 +10,11 @@ namespace OneZip
 {
     public partial class SettingsWindow
     {
+        /// <summary>
+        /// Set by the Cancel button, so closing the window keeps the stored preferences.
+        /// </summary>
+        private bool _cancelled;
+
         public SettingsWindow()
         {
             InitializeComponent();
@@ -52,6 +57,7 @@ namespace OneZip
 
         private void ButtonCancel_OnClick(object sender, RoutedEventArgs e)
         {
+            _cancelled = true;
             Close();
         }
 
@@ -62,6 +68,8 @@ namespace OneZip
 
         private void SettingsWindow_OnUnloaded(object sender, RoutedEventArgs e)
         {
+            // Cancel changes nothing, so there is nothing to save, refresh or restart for.
+            if (_cancelled) return;
             // A theme change only takes effect after a restart, so it is recorded before
             // Preferences.Theme is overwritten.
             var theme = false;

@@ -6,13 +6,17 @@ namespace OneZip.Classes
     public static class IconHelper
     {
         /// <summary>
-        /// Returns the first frame only, whichever size an .ico stores first.
+        /// Returns the first frame only, whichever size an .ico stores first. OnLoad decodes it
+        /// before the file is closed.
         /// </summary>
         public static BitmapSource Icon(string file)
         {
-            var image = BitmapDecoder.Create(File.OpenRead(file), BitmapCreateOptions.None, BitmapCacheOption.None);
-            var frame = image.Frames[0];
-            return frame;
+            using (var stream = File.OpenRead(file))
+            {
+                var image = BitmapDecoder.Create(stream, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
+                var frame = image.Frames[0];
+                return frame;
+            }
         }
     }
 }
