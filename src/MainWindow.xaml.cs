@@ -128,8 +128,8 @@ namespace OneZip
                         var dialog = new VistaFolderBrowserDialog();
                         // The folder dialog must be shown on the UI thread. A dismissed dialog
                         // returns null, which converts to false, so nothing is extracted.
-                        var supplier = Dispatcher.Invoke(() => Convert.ToBoolean(dialog.ShowDialog(this)));
-                        if (supplier)
+                        var folderChosen = Dispatcher.Invoke(() => Convert.ToBoolean(dialog.ShowDialog(this)));
+                        if (folderChosen)
                         {
                             var existed = Directory.Exists(dialog.SelectedPath);
                             _zip = new ZipFile(file)
@@ -222,8 +222,8 @@ namespace OneZip
                     if (Preferences.WhereUnpack)
                     {
                         var dialog = new VistaFolderBrowserDialog();
-                        var supplier = Dispatcher.Invoke(() => Convert.ToBoolean(dialog.ShowDialog(this)));
-                        if (supplier)
+                        var folderChosen = Dispatcher.Invoke(() => Convert.ToBoolean(dialog.ShowDialog(this)));
+                        if (folderChosen)
                         {
                             var existed = Directory.Exists(dialog.SelectedPath);
                             // Directory entries are left out of the check because they are never

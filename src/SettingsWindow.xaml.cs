@@ -72,12 +72,12 @@ namespace OneZip
             if (_cancelled) return;
             // A theme change only takes effect after a restart, so it is recorded before
             // Preferences.Theme is overwritten.
-            var theme = false;
+            var themeChanged = false;
             try
             {
                 if (ThemeComboBox.Text != Preferences.Theme)
                 {
-                    theme = true;
+                    themeChanged = true;
                 }
                 Preferences.WhereUnpack = Convert.ToBoolean(WhereUnpackCheckBox.IsOn);
                 Preferences.OpenAfter = Convert.ToBoolean(OpenAfterCheckBox.IsOn);
@@ -113,7 +113,7 @@ namespace OneZip
                 Extension.SetAsDefault();
             }
             Localization.SwitchLanguage();
-            if (theme)
+            if (themeChanged)
             {
                 // Starts a new instance so the new theme loads.
                 ProcessHelper.StartMe();

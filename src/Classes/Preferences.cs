@@ -10,7 +10,7 @@ namespace OneZip.Classes
         /// exist, so reads before Check() creates it come back through Convert as false or an empty
         /// string.
         /// </summary>
-        private const string VKey = @"HKEY_CURRENT_USER\Software\DordaRia\OneZip";
+        private const string KeyName = @"HKEY_CURRENT_USER\Software\DordaRia\OneZip";
 
         /// <summary>
         /// Open after
@@ -21,12 +21,12 @@ namespace OneZip.Classes
             {
                 // SetValue stores a bool as the string "True" or "False", which Convert.ToBoolean
                 // parses back.
-                var value = Registry.GetValue(VKey, "OpenAfter", true);
+                var value = Registry.GetValue(KeyName, "OpenAfter", true);
                 return Convert.ToBoolean(value);
             }
             set
             {
-                Registry.SetValue(VKey, "OpenAfter", value);
+                Registry.SetValue(KeyName, "OpenAfter", value);
             }
         }
 
@@ -37,12 +37,12 @@ namespace OneZip.Classes
         {
             get
             {
-                var value = Registry.GetValue(VKey, "Overwrite", false);
+                var value = Registry.GetValue(KeyName, "Overwrite", false);
                 return Convert.ToBoolean(value);
             }
             set
             {
-                Registry.SetValue(VKey, "Overwrite", value);
+                Registry.SetValue(KeyName, "Overwrite", value);
             }
         }
 
@@ -53,12 +53,12 @@ namespace OneZip.Classes
         {
             get
             {
-                var value = Registry.GetValue(VKey, "WhereUnpack", false);
+                var value = Registry.GetValue(KeyName, "WhereUnpack", false);
                 return Convert.ToBoolean(value);
             }
             set
             {
-                Registry.SetValue(VKey, "WhereUnpack", value);
+                Registry.SetValue(KeyName, "WhereUnpack", value);
             }
         }
 
@@ -70,12 +70,12 @@ namespace OneZip.Classes
             get
             {
                 // The value must match a file name in Assets\Languages.
-                var value = Registry.GetValue(VKey, "Language", "en");
+                var value = Registry.GetValue(KeyName, "Language", "en");
                 return Convert.ToString(value);
             }
             set
             {
-                Registry.SetValue(VKey, "Language", value);
+                Registry.SetValue(KeyName, "Language", value);
             }
         }
 
@@ -88,12 +88,12 @@ namespace OneZip.Classes
             {
                 // Check() writes true when the value is missing, so this false default only shows
                 // if Check() has not run.
-                var value = Registry.GetValue(VKey, "Sounds", false);
+                var value = Registry.GetValue(KeyName, "Sounds", false);
                 return Convert.ToBoolean(value);
             }
             set
             {
-                Registry.SetValue(VKey, "Sounds", value);
+                Registry.SetValue(KeyName, "Sounds", value);
             }
         }
 
@@ -106,12 +106,12 @@ namespace OneZip.Classes
             {
                 // The value names a folder under Assets\Themes; every ThemeHelper asset path is
                 // built from it.
-                var value = Registry.GetValue(VKey, "Theme", "Fluent");
+                var value = Registry.GetValue(KeyName, "Theme", "Fluent");
                 return Convert.ToString(value);
             }
             set
             {
-                Registry.SetValue(VKey, "Theme", value);
+                Registry.SetValue(KeyName, "Theme", value);
             }
         }
 
@@ -120,34 +120,34 @@ namespace OneZip.Classes
         /// </summary>
         public static void Check()
         {
-            if (Registry.GetValue(VKey, "OpenAfter", null) == null)
+            if (Registry.GetValue(KeyName, "OpenAfter", null) == null)
             {
-                Registry.SetValue(VKey, "OpenAfter", true);
+                Registry.SetValue(KeyName, "OpenAfter", true);
             }
 
-            if (Registry.GetValue(VKey, "Overwrite", null) == null)
+            if (Registry.GetValue(KeyName, "Overwrite", null) == null)
             {
-                Registry.SetValue(VKey, "Overwrite", false);
+                Registry.SetValue(KeyName, "Overwrite", false);
             }
 
-            if (Registry.GetValue(VKey, "WhereUnpack", null) == null)
+            if (Registry.GetValue(KeyName, "WhereUnpack", null) == null)
             {
-                Registry.SetValue(VKey, "WhereUnpack", false);
+                Registry.SetValue(KeyName, "WhereUnpack", false);
             }
 
-            if (Registry.GetValue(VKey, "Language", null) == null)
+            if (Registry.GetValue(KeyName, "Language", null) == null)
             {
-                Registry.SetValue(VKey, "Language", "en");
+                Registry.SetValue(KeyName, "Language", "en");
             }
 
-            if (Registry.GetValue(VKey, "Sounds", null) == null)
+            if (Registry.GetValue(KeyName, "Sounds", null) == null)
             {
-                Registry.SetValue(VKey, "Sounds", true);
+                Registry.SetValue(KeyName, "Sounds", true);
             }
 
-            if (Registry.GetValue(VKey, "Theme", null) == null)
+            if (Registry.GetValue(KeyName, "Theme", null) == null)
             {
-                Registry.SetValue(VKey, "Theme", "Fluent");
+                Registry.SetValue(KeyName, "Theme", "Fluent");
             }
         }
     }

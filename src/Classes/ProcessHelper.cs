@@ -16,13 +16,13 @@ namespace OneZip.Classes
                 return;
             }
 
-            var process = new ProcessStartInfo
+            var startInfo = new ProcessStartInfo
             {
                 FileName = "explorer.exe",
                 Arguments = "\"" + path + "\""
             };
 
-            Process.Start(process);
+            Process.Start(startInfo);
         }
 
         public static void OpenWithSelect(string path)
@@ -34,24 +34,24 @@ namespace OneZip.Classes
 
             // Opens the parent folder with the item highlighted; the quoted path must follow
             // "/Select," directly.
-            var process = new ProcessStartInfo
+            var startInfo = new ProcessStartInfo
             {
                 FileName = "explorer.exe",
                 Arguments = @"/Select,""" + path + "\""
             };
 
-            Process.Start(process);
+            Process.Start(startInfo);
         }
 
         public static void StartMe()
         {
-            var process = new ProcessStartInfo
+            var startInfo = new ProcessStartInfo
             {
                 FileName = Process.GetCurrentProcess().MainModule?.FileName
             };
 
             // The new instance is started before Shutdown, so both run for a moment.
-            Process.Start(process);
+            Process.Start(startInfo);
             Application.Current.Shutdown();
         }
     }

@@ -44,11 +44,11 @@ namespace OneZip.Classes
                     var entry = archive.CreateEntry(destinationFileName, CompressionLevel.Optimal);
                     entry.LastWriteTime = file.LastWriteTime;
 
-                    using (Stream destination = File.OpenRead(file.FullName))
+                    using (Stream source = File.OpenRead(file.FullName))
                     {
                         using (var writer = entry.Open())
                         {
-                            destination.CopyTo(writer);
+                            source.CopyTo(writer);
 
                             // Report
                             var progressInfo = new ZipProgress(files.Length, processed, entry.FullName);
