@@ -402,7 +402,7 @@ namespace OneZip
                 if (files == null) return;
                 Modify(true);
                 Progress.IsIndeterminate = true;
-                var temp = Path.Combine(Path.GetTempPath(), System.Guid.NewGuid().ToString());
+                var temp = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
                 string file;
                 // Named after the parent of the first dropped item. The archive name uses this
                 // parent name when several items are dropped, and the file name when one item is

@@ -79,9 +79,9 @@ namespace OneZip
                 {
                     themeChanged = true;
                 }
-                Preferences.WhereUnpack = Convert.ToBoolean(WhereUnpackCheckBox.IsOn);
-                Preferences.OpenAfter = Convert.ToBoolean(OpenAfterCheckBox.IsOn);
-                Preferences.Overwrite = Convert.ToBoolean(OverwriteCheckBox.IsOn);
+                Preferences.WhereUnpack = WhereUnpackCheckBox.IsOn;
+                Preferences.OpenAfter = OpenAfterCheckBox.IsOn;
+                Preferences.Overwrite = OverwriteCheckBox.IsOn;
                 // The index order mirrors SettingsWindow_OnLoaded. An index of -1 keeps the
                 // previous language.
                 switch (LanguageComboBox.SelectedIndex)
@@ -97,7 +97,7 @@ namespace OneZip
                         break;
                 }
                 Preferences.Theme = ThemeComboBox.Text;
-                Preferences.Sounds = Convert.ToBoolean(SoundsCheckBox.IsOn);
+                Preferences.Sounds = SoundsCheckBox.IsOn;
             }
             catch (Exception exception)
             {

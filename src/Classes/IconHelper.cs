@@ -13,9 +13,8 @@ namespace OneZip.Classes
         {
             using (var stream = File.OpenRead(file))
             {
-                var image = BitmapDecoder.Create(stream, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
-                var frame = image.Frames[0];
-                return frame;
+                var decoder = BitmapDecoder.Create(stream, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
+                return decoder.Frames[0];
             }
         }
     }
